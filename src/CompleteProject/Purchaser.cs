@@ -1,0 +1,277 @@
+using System;
+using UnityEngine;
+using UnityEngine.Purchasing;
+using UnityEngine.UI;
+using UnityEngine.SceneManagement;
+using CompleteProject;
+
+namespace CompleteProject
+{
+    // Deriving the Purchaser class from IStoreListener enables it to receive messages from Unity Purchasing.
+    public class Purchaser : MonoBehaviour, IStoreListener
+    {
+        private static IStoreController m_StoreController;          // The Unity Purchasing system.
+        private static IExtensionProvider m_StoreExtensionProvider; // The store-specific Purchasing subsystems.
+
+
+        // Product identifiers for all products
+        public static string kProductIDConsumable = "consumable";
+        public static string kProductIDNonConsumable = "nonconsumable";
+        public static string kProductIDSubscription = "subscription";
+
+		public static string flasks500 = "flasks500";
+		public static string flasks1500 = "flasks1500";
+		public static string flasks5000 = "flasks5000";
+		public static string flasks10000 = "flasks10000";
+		public static string flasks20000 = "flasks20000";
+		public static string saleflasks10000 = "saleflasks10000";
+        // General product identifiers for the consumable, non-consumable, and subscription products.
+        // Use these handles in the code to reference which product to purchase. Also use these values 
+        // when defining the Product Identifiers on the store.
+
+        // Apple App Store-specific product identifier for the subscription product.
+        private static string kProductNameAppleSubscription = "com.unity3d.subscription.new";
+
+        // Google Play Store-specific product identifier subscription product.
+        private static string kProductNameGooglePlaySubscription = "com.unity3d.subscription.original";
+
+         // Called when the game starts
+        void Start()
+        {
+            // If we haven't set up the Unity Purchasing reference
+            if (m_StoreController == null)
+            {
+                // Begin to configure our connection to Purchasing
+                InitializePurchasing();
+            }
+        }
+
+        public void InitializePurchasing()
+        {
+            // If we have already connected to Purchasing ...
+            if (IsInitialized())
+            {
+                // ... we are done here.
+                return;
+            }
+
+            // Create a builder, first passing in a suite of Unity provided stores.
+            var builder = ConfigurationBuilder.Instance(StandardPurchasingModule.Instance());
+
+            // Add a product to sell / restore by way of its identifier.
+			builder.AddProduct(flasks500, ProductType.Consumable);
+			builder.AddProduct(flasks1500, ProductType.Consumable);
+			builder.AddProduct(flasks5000, ProductType.Consumable);
+			builder.AddProduct(flasks10000, ProductType.Consumable);
+			builder.AddProduct(flasks20000, ProductType.Consumable);
+			builder.AddProduct(saleflasks10000, ProductType.Consumable);
+
+            UnityPurchasing.Initialize(this, builder);
+        }
+
+
+        private bool IsInitialized()
+        {
+            // Only say we are initialized if both the Purchasing references are set.
+            return m_StoreController != null && m_StoreExtensionProvider != null;
+        }
+
+
+        
+        public void BuyConsumable()
+        {
+            // Buy the consumable product using its general identifier. Expect a response either 
+            // through ProcessPurchase or OnPurchaseFailed asynchronously.
+            BuyProductID(kProductIDConsumable);
+        }
+		public void Buyflasks500()
+		{
+			// Buy the consumable product using its general identifier. Expect a response either 
+			// through ProcessPurchase or OnPurchaseFailed asynchronously.
+			BuyProductID(flasks500);
+		}
+		public void Buyflasks1500()
+		{
+			// Buy the consumable product using its general identifier. Expect a response either 
+			// through ProcessPurchase or OnPurchaseFailed asynchronously.
+			BuyProductID(flasks1500);
+		}
+		public void Buyflasks5000()
+		{
+			// Buy the consumable product using its general identifier. Expect a response either 
+			// through ProcessPurchase or OnPurchaseFailed asynchronously.
+			BuyProductID(flasks5000);
+		}
+		public void Buyflasks10000()
+		{
+			// Buy the consumable product using its general identifier. Expect a response either 
+			// through ProcessPurchase or OnPurchaseFailed asynchronously.
+			BuyProductID(flasks10000);
+		}
+		public void Buyflasks20000()
+		{
+			// Buy the consumable product using its general identifier. Expect a response either 
+			// through ProcessPurchase or OnPurchaseFailed asynchronously.
+			BuyProductID(flasks20000);
+		}
+		public void Buysaleflasks10000()
+		{
+			// Buy the consumable product using its general identifier. Expect a response either 
+			// through ProcessPurchase or OnPurchaseFailed asynchronously.
+			BuyProductID(saleflasks10000);
+		}
+
+
+        public void BuyNonConsumable()
+        {
+            // Buy the non-consumable product using its general identifier. Expect a response either 
+            // through ProcessPurchase or OnPurchaseFailed asynchronously.
+            BuyProductID(kProductIDNonConsumable);
+        }
+
+
+        public void BuySubscription()
+        {
+            // Buy the subscription product using its the general identifier. Expect a response either 
+            // through ProcessPurchase or OnPurchaseFailed asynchronously.
+            BuyProductID(kProductIDSubscription);
+        }
+
+
+        private void BuyProductID(string productId)
+        {
+            // If Purchasing has been initialized ...
+            if (IsInitialized())
+            {
+                // ... look up the Product reference with the general product identifier and the Purchasing 
+                // system's products collection.
+                Product product = m_StoreController.products.WithID(productId);
+
+                // If the look up found a product for this device's store and that product is ready to be sold ... 
+                if (product != null && product.availableToPurchase)
+                {
+                    Debug.Log(string.Format("Purchasing product asychronously: '{0}'", product.definition.id));// ... buy the product. Expect a response either through ProcessPurchase or OnPurchaseFailed asynchronously.
+                    m_StoreController.InitiatePurchase(product);
+                }
+                // Otherwise ...
+                else
+                {
+                    // ... report the product look-up failure situation  
+                    Debug.Log("BuyProductID: FAIL. Not purchasing product, either is not found or is not available for purchase");
+                }
+            }
+            // Otherwise ...
+            else
+            {
+                // ... report the fact Purchasing has not succeeded initializing yet. Consider waiting longer or 
+                // retrying initiailization.
+                Debug.Log("BuyProductID FAIL. Not initialized.");
+            }
+        }
+
+
+        // Restore purchases previously made by this customer. Some platforms automatically restore purchases, like Google. 
+        // Apple currently requires explicit purchase restoration for IAP, conditionally displaying a password prompt.
+        public void RestorePurchases()
+        {
+            // If Purchasing has not yet been set up ...
+            if (!IsInitialized())
+            {
+                // ... report the situation and stop restoring. Consider either waiting longer, or retrying initialization.
+                Debug.Log("RestorePurchases FAIL. Not initialized.");
+                return;
+            }
+
+            // If we are running on an Apple device ... 
+            if (Application.platform == RuntimePlatform.IPhonePlayer || 
+                Application.platform == RuntimePlatform.OSXPlayer)
+            {
+                // ... begin restoring purchases
+                Debug.Log("RestorePurchases started ...");
+
+                // Fetch the Apple store-specific subsystem.
+                var apple = m_StoreExtensionProvider.GetExtension<IAppleExtensions>();
+                // Begin the asynchronous process of restoring purchases. Expect a confirmation response in 
+                // the Action<bool> below, and ProcessPurchase if there are previously purchased products to restore.
+                apple.RestoreTransactions((result) => {
+                    // The first phase of restoration. If no more responses are received on ProcessPurchase then 
+                    // no purchases are available to be restored.
+                    Debug.Log("RestorePurchases continuing: " + result + ". If no further messages, no purchases available to restore.");
+                });
+            }
+            // Otherwise ...
+            else
+            {
+                // We are not running on an Apple device. No work is necessary to restore purchases.
+                Debug.Log("RestorePurchases FAIL. Not supported on this platform. Current = " + Application.platform);
+            }
+        }
+
+        public void OnInitialized(IStoreController controller, IExtensionProvider extensions)
+        {
+            // Purchasing has succeeded initializing. Collect our Purchasing references.
+            Debug.Log("OnInitialized: PASS");
+
+            // Overall Purchasing system, configured with products for this application.
+            m_StoreController = controller;
+            // Store specific subsystem, for accessing device-specific store features.
+            m_StoreExtensionProvider = extensions;
+        }
+
+
+        public void OnInitializeFailed(InitializationFailureReason error)
+        {
+            // Purchasing set-up has not succeeded. Check error for reason. Consider sharing this reason with the user.
+            Debug.Log("OnInitializeFailed InitializationFailureReason:" + error);
+        }
+
+
+        public PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs args)
+        {
+            // A consumable product has been purchased by this user.
+
+            if (string.Equals(args.purchasedProduct.definition.id, flasks500, StringComparison.Ordinal))
+            {
+				GameManager.GM.playerStats.vialCount += 500;
+            }
+			else if (string.Equals(args.purchasedProduct.definition.id, flasks1500, StringComparison.Ordinal))
+			{
+				GameManager.GM.playerStats.vialCount += 1500;
+			}
+			else if (string.Equals(args.purchasedProduct.definition.id, flasks5000, StringComparison.Ordinal))
+			{
+				GameManager.GM.playerStats.vialCount += 5000;
+			}
+			else if (string.Equals(args.purchasedProduct.definition.id, flasks10000, StringComparison.Ordinal))
+			{
+				GameManager.GM.playerStats.vialCount += 10000;
+			}
+			else if (string.Equals(args.purchasedProduct.definition.id, flasks20000, StringComparison.Ordinal))
+			{
+				GameManager.GM.playerStats.vialCount += 20000;
+			}
+			else if (string.Equals(args.purchasedProduct.definition.id, saleflasks10000, StringComparison.Ordinal))
+			{
+				GameManager.GM.playerStats.vialCount += 10000;
+			}
+            // Or ... an unknown product has been purchased by this user.
+            else 
+            {
+                Debug.Log(string.Format("ProcessPurchase: FAIL. Unrecognized product: '{0}'", args.purchasedProduct.definition.id));
+            }
+
+            // Return a flag indicating whether this product has completely been received, or if the application needs 
+            // to be reminded of this purchase at next app launch. Use PurchaseProcessingResult.Pending when still 
+            // saving purchased products to the cloud, and when that save is delayed. 
+            return PurchaseProcessingResult.Complete;
+        }
+
+
+        public void OnPurchaseFailed(Product product, PurchaseFailureReason failureReason)
+        {
+            // A product purchase attempt did not succeed. Check failureReason for more detail. Consider sharing 
+            // this reason with the user to guide their troubleshooting actions.
+            Debug.Log(string.Format("OnPurchaseFailed: FAIL. Product: '{0}', PurchaseFailureReason: {1}", product.definition.storeSpecificId, failureReason));
+        }
+    }
+}
