@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using System.IO;
+using System.Linq;
 using UnityEngine.SceneManagement;
 using UnityEngine.Analytics;
 using System;
@@ -72,7 +73,7 @@ public class GameManager : MonoBehaviour
     void Start() // Заполняем переменную после запуска программы
     {
         // создаем 150 уровней для шкалы прохождения уровней (инициализация объекта)
-        playerStats.levels.Resize(150);
+        playerStats.levels = Enumerable.Range(0, 150).Select(i => new LevelStat()).ToList();
 
 
         // инициализируем скинов
@@ -183,9 +184,9 @@ public class GameManager : MonoBehaviour
             string json = File.ReadAllText(path);
             PlayerStats newplayerStats = JsonUtility.FromJson<PlayerStats>(json);
 
-            // Older or shorter saves are padded back to 150 level slots so level indexing stays in
-            // range.
-            newplayerStats.levels.Resize(150);
+            // Older or shorter saves are padded back to 150 level slots, each a LevelStat of its own
+            // (also for the empty slots of earlier saves), so level indexing stays in range.
+            newplayerStats.levels = newplayerStats.levels.Concat(Enumerable.Repeat<LevelStat>(null, 150)).Take(150).Select(level => level ?? new LevelStat()).ToList();
 
             playerStats = newplayerStats;
         }

@@ -173,7 +173,7 @@ public class SkinManager : MonoBehaviour
                       passTime.Hours,
                       passTime.Minutes,
                       passTime.Seconds);
-                    myTransform.Find("ButtonPrice").GetComponentInChildren<UnityEngine.UI.Text>().text = formatted;
+                    myTransform.Find("ButtonPrice").GetComponentInChildren<UnityEngine.UI.Text>(true).text = formatted;
                 } else if (spriteGroupName.In("spriteForPush", "spriteForPushWithKey")){
                     // Shown for a push skin that has not been bought yet: its price plus the
                     // three-hour wait.

@@ -9,6 +9,19 @@ public enum BactType
     Doctor = 1,
 }
 
+/// <summary>
+/// Indexes Virus.teamVirusColor and the sprite lists of Bact, so the values must stay 0 to 5.
+/// </summary>
+public enum Team
+{
+    Player = 0,
+    Neutral = 1,
+    PinkEnemy = 2,
+    PurpleEnemy = 3,
+    OrangeEnemy = 4,
+    BlackEnemy = 5,
+}
+
 public class Virus : MonoBehaviour
 {
     public Team team;
