@@ -62,6 +62,7 @@ public class GameHost
         switch (words[0])
         {
             case "click":
+                Frame();
                 GameObject target = Find(argument);
                 Button button = target == null ? null : target.GetComponent<Button>();
                 if (button == null || !target.activeInHierarchy || !button.interactable) return "no active button at " + argument + "\n";
