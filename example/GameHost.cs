@@ -68,6 +68,7 @@ public class GameHost
                 if (button == null || !target.activeInHierarchy || !button.interactable) return "no active button at " + argument + "\n";
                 button.onClick.Invoke();
                 Frame();
+                Frame();
                 return "";
             case "down":
             case "move":
