@@ -81,10 +81,16 @@ public abstract class GameTest : IDisposable
         return condition();
     }
 
-    /// <summary>Level 1 won by the player's cell firing at the enemy.</summary>
     protected void WinLevel()
     {
-        PlayLevel(1);
+        OpenLevel(1);
+        WinThisLevel();
+    }
+
+    /// <summary>The open level won by the player's cell firing at the enemy.</summary>
+    protected void WinThisLevel()
+    {
+        Run("click PreLevelPopup/Start");
         Fire("PlayerCell", "EnemyCell");
         Assert.True(WaitFor(() => GameHost.Find("WinPopup").activeSelf, 10));
     }

@@ -71,7 +71,7 @@ public class ProgressTests : GameTest
         StartGame();
         Assert.Equal(0, Analytics.Events.Single(e => e.Name == "StartMy").Data["count"]);
         WinLevel();
-        Run("click WinPopup/Next", "wait 0.1");
+        Run("click WinPopup/Next");
         LoseThisLevel();
 
         string[] names = Analytics.Events.Select(e => e.Name).ToArray();
