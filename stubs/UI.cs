@@ -78,7 +78,10 @@ namespace UnityEngine.UI
     {
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
-        public float fillAmount { get; set; } = 1;
+        private float fill = 1;
+
+        /// <summary>Kept between 0 and 1.</summary>
+        public float fillAmount { get { return fill; } set { fill = Mathf.Clamp(value, 0, 1); } }
     }
 
     public class RawImage : Behaviour
