@@ -32,11 +32,6 @@ namespace GoogleMobileAds.Api
             return true;
         }
 
-        internal static bool IsAdShown
-        {
-            get { return closeShownAd != null; }
-        }
-
         internal static void SetShown(Action close)
         {
             closeShownAd = close;
@@ -107,14 +102,12 @@ namespace GoogleMobileAds.Api
         }
 
         /// <summary>
-        /// Does nothing unless loaded and no other ad is on screen.
+        /// Does nothing unless loaded.
         /// </summary>
         public void Show()
         {
-            if (!loaded || MobileAds.IsAdShown)
+            if (!loaded)
             {
-                UnityEngine.Debug.Log("Ads: interstitial " + adUnitId + " not shown: "
-                    + (loaded ? "another ad is on screen" : "not loaded"));
                 return;
             }
             loaded = false;
@@ -147,13 +140,13 @@ namespace GoogleMobileAds.Api
         private bool loaded;
 
         public event EventHandler<EventArgs> OnAdLoaded;
-        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
         public event EventHandler<EventArgs> OnAdOpening;
         public event EventHandler<EventArgs> OnAdStarted;
         public event EventHandler<Reward> OnAdRewarded;
         public event EventHandler<EventArgs> OnAdClosed;
-        // Never raised: the player cannot leave the game from an ad here.
+        // Never raised: every load succeeds, and the player cannot leave the game from an ad here.
 #pragma warning disable 0067
+        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
         public event EventHandler<EventArgs> OnAdLeavingApplication;
 #pragma warning restore 0067
 
@@ -172,19 +165,11 @@ namespace GoogleMobileAds.Api
         }
 
         /// <summary>
-        /// Succeeds at once unless the ad unit id is empty.
+        /// Succeeds at once.
         /// </summary>
         public void LoadAd(AdRequest request, string adUnitId)
         {
             this.adUnitId = adUnitId;
-            if (string.IsNullOrEmpty(adUnitId))
-            {
-                UnityEngine.Debug.Log("Ads: rewarded video failed to load: no ad unit id");
-                AdFailedToLoadEventArgs failure = new AdFailedToLoadEventArgs();
-                failure.Message = "No ad unit id";
-                Raise(OnAdFailedToLoad, failure);
-                return;
-            }
             loaded = true;
             UnityEngine.Debug.Log("Ads: rewarded video " + adUnitId + " loaded");
             Raise(OnAdLoaded, EventArgs.Empty);
@@ -196,14 +181,12 @@ namespace GoogleMobileAds.Api
         }
 
         /// <summary>
-        /// Does nothing unless loaded and no other ad is on screen.
+        /// Does nothing unless loaded.
         /// </summary>
         public void Show()
         {
-            if (!loaded || MobileAds.IsAdShown)
+            if (!loaded)
             {
-                UnityEngine.Debug.Log("Ads: rewarded video not shown: "
-                    + (loaded ? "another ad is on screen" : "not loaded"));
                 return;
             }
             loaded = false;

@@ -41,26 +41,9 @@ namespace UnityEngine.Analytics
         /// </summary>
         public static readonly List<AnalyticsEventRecord> Events = new List<AnalyticsEventRecord>();
 
-        /// <summary>
-        /// Answers InvalidData, keeping nothing, when the name is empty.
-        /// </summary>
         public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData)
         {
-            if (string.IsNullOrEmpty(customEventName))
-            {
-                return AnalyticsResult.InvalidData;
-            }
-            Dictionary<string, object> data = new Dictionary<string, object>();
-            if (eventData != null)
-            {
-                foreach (KeyValuePair<string, object> pair in eventData)
-                {
-                    if (!data.ContainsKey(pair.Key))
-                    {
-                        data.Add(pair.Key, pair.Value);
-                    }
-                }
-            }
+            Dictionary<string, object> data = new Dictionary<string, object>(eventData);
             Events.Add(new AnalyticsEventRecord(customEventName, data));
             Debug.Log("Analytics: " + customEventName + " " + Describe(data));
             return AnalyticsResult.Ok;
@@ -134,8 +117,6 @@ namespace UnityEngine
 {
     public static class RemoteSettings
     {
-        private const string FileName = "remote-settings.json";
-
         public delegate void UpdatedEventHandler();
 
         private static UpdatedEventHandler updated;
@@ -178,45 +159,21 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// The key's integer value in remote-settings.json, or the default when the file, the key or
-        /// an integer value is missing.
+        /// The key's value in remote-settings.json, or the default when the file or the key is
+        /// missing.
         /// </summary>
         public static int GetInt(string key, int defaultValue)
         {
-            string folder = Application.persistentDataPath;
-            if (key == null || string.IsNullOrEmpty(folder))
-            {
-                return defaultValue;
-            }
-            string path = Path.Combine(folder, FileName);
+            string path = Path.Combine(Application.persistentDataPath, "remote-settings.json");
             if (!File.Exists(path))
             {
                 return defaultValue;
             }
-            try
+            using (JsonDocument document = JsonDocument.Parse(File.ReadAllText(path)))
             {
-                using (JsonDocument document = JsonDocument.Parse(File.ReadAllText(path)))
-                {
-                    JsonElement value;
-                    int number;
-                    if (document.RootElement.ValueKind == JsonValueKind.Object
-                        && document.RootElement.TryGetProperty(key, out value)
-                        && value.ValueKind == JsonValueKind.Number
-                        && value.TryGetInt32(out number))
-                    {
-                        return number;
-                    }
-                }
+                JsonElement value;
+                return document.RootElement.TryGetProperty(key, out value) ? value.GetInt32() : defaultValue;
             }
-            catch (JsonException)
-            {
-                Debug.Log("RemoteSettings: " + path + " is not valid JSON; using defaults");
-            }
-            catch (IOException)
-            {
-                Debug.Log("RemoteSettings: " + path + " cannot be read; using defaults");
-            }
-            return defaultValue;
         }
 
         internal static void Reset()

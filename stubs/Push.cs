@@ -2,7 +2,6 @@
 // finishes initializing, and notifications posted to that id are kept in PostedNotifications
 // instead of being sent.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Text.Encodings.Web;
 using System.Text.Json;
@@ -83,62 +82,20 @@ public class OneSignal
 
     /// <summary>
     /// Keeps the notification when it has contents and is addressed only to known player ids, and
-    /// answers success with its id and recipient count; otherwise answers failure with the reason.
+    /// answers success with its id; otherwise answers failure with the reason.
     /// </summary>
     public static void PostNotification(Dictionary<string, object> data, OnPostNotificationSuccess onSuccess, OnPostNotificationFailure onFailure)
     {
-        int recipients;
-        string error = Check(data, out recipients);
-        if (error != null)
+        object ids;
+        data.TryGetValue("include_player_ids", out ids);
+        List<string> players = ids as List<string>;
+        if (!data.ContainsKey("contents") || players == null || players.Count == 0 || players.Exists(id => id == null || id != playerId))
         {
-            if (onFailure != null)
-            {
-                onFailure(new Dictionary<string, object> { { "errors", error } });
-            }
+            onFailure(new Dictionary<string, object> { { "errors", "All included players are not subscribed" } });
             return;
         }
         PostedNotifications.Add(new Dictionary<string, object>(data));
-        if (onSuccess != null)
-        {
-            onSuccess(new Dictionary<string, object>
-            {
-                { "id", Guid.NewGuid().ToString() },
-                { "recipients", recipients },
-            });
-        }
-    }
-
-    // Returns why the notification cannot be sent, or null when it can.
-    private static string Check(Dictionary<string, object> data, out int count)
-    {
-        count = 0;
-        if (data == null)
-        {
-            return "Notification is missing";
-        }
-        object contents;
-        if (!data.TryGetValue("contents", out contents) || contents == null)
-        {
-            return "Notification contents must be given";
-        }
-        object ids;
-        if (!data.TryGetValue("include_player_ids", out ids) || !(ids is IEnumerable) || ids is string)
-        {
-            return "include_player_ids must be a list of player ids";
-        }
-        foreach (object id in (IEnumerable)ids)
-        {
-            if (playerId == null || !playerId.Equals(id))
-            {
-                return "All included players are not subscribed";
-            }
-            count++;
-        }
-        if (count == 0)
-        {
-            return "include_player_ids must not be empty";
-        }
-        return null;
+        onSuccess(new Dictionary<string, object> { { "id", Guid.NewGuid().ToString() }, { "recipients", players.Count } });
     }
 }
 

@@ -153,15 +153,8 @@ namespace UnityEngine.Purchasing
             return new ConfigurationBuilder();
         }
 
-        /// <summary>
-        /// A second product with the same id is ignored.
-        /// </summary>
         public ConfigurationBuilder AddProduct(string id, ProductType type)
         {
-            if (products.Exists(p => p.definition.id == id))
-            {
-                return this;
-            }
             products.Add(new Product(id, type));
             return this;
         }
@@ -170,16 +163,10 @@ namespace UnityEngine.Purchasing
     public static class UnityPurchasing
     {
         /// <summary>
-        /// Answers the listener at once: initialized with the builder's products, or failed when the
-        /// builder has none.
+        /// Answers the listener at once: initialized with the builder's products.
         /// </summary>
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
-            if (builder.products.Count == 0)
-            {
-                listener.OnInitializeFailed(InitializationFailureReason.NoProductsAvailable);
-                return;
-            }
             List<Product> products = new List<Product>(builder.products);
             listener.OnInitialized(new StoreController(listener, products), new ExtensionProvider());
         }
@@ -206,34 +193,14 @@ namespace UnityEngine.Purchasing
         }
     }
 
+    /// <summary>
+    /// No store here has extensions: the Apple one is asked for only on Apple devices.
+    /// </summary>
     internal class ExtensionProvider : IExtensionProvider
     {
         public T GetExtension<T>()
         {
-            object extension = null;
-            if (typeof(T) == typeof(IAppleExtensions))
-            {
-                extension = new AppleExtensions();
-            }
-            if (extension is T)
-            {
-                return (T)extension;
-            }
             return default(T);
-        }
-    }
-
-    internal class AppleExtensions : IAppleExtensions
-    {
-        /// <summary>
-        /// There is nothing to restore: answers false at once.
-        /// </summary>
-        public void RestoreTransactions(Action<bool> callback)
-        {
-            if (callback != null)
-            {
-                callback(false);
-            }
         }
     }
 }

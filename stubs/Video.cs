@@ -1,7 +1,5 @@
 // Stand-in for Unity's textures and video player: they hold only the sizes and references the
 // game sets; no video is decoded or drawn.
-using System;
-
 namespace UnityEngine
 {
     public class Texture
@@ -29,10 +27,6 @@ namespace UnityEngine.Video
     {
         public VideoClip(string name, int width, int height)
         {
-            if (width < 0 || height < 0)
-            {
-                throw new ArgumentOutOfRangeException(width < 0 ? "width" : "height", "A clip's size cannot be negative.");
-            }
             this.name = name;
             this.width = (uint)width;
             this.height = (uint)height;
