@@ -176,6 +176,24 @@ public class PlayTests : GameTest
         Assert.True(enemyGerm.defenceCircleForce.x > 0);
         Assert.Equal(0, ownGerm.defenceCircleForce.magnitude);
         Assert.True(WaitFor(() => !shield, 1));
+
+        Stats.defendPower = 0;
+        Vector3 doctor = Cell("PlayerDoctor").transform.position;
+        Run(Touch("down", doctor), "hold 0.45", Touch("up", doctor));
+        enemyGerm = Germ(Team.PinkEnemy, BactType.Regular, doctor + new Vector3(0.5f, 0, 0), "PlayerDoctor");
+        Run("wait 0.05");
+        Assert.Equal(0, enemyGerm.defenceCircleForce.magnitude);
+    }
+
+    [Fact]
+    public void EnemiesRaiseShieldsAboveLevelThree()
+    {
+        StartGame();
+        GameManager.GM.currentLevel = 4;
+        Run("click Canvas/NewGame", "click NewLevelControls/grids/Level4", "click PreLevelPopup/Start");
+        Fire("PlayerCell", "NeutralCell");
+        Assert.True(WaitFor(() => EngineHost.Roots.Any(root => root.GetComponent<DefendCircle>() != null
+            && root.GetComponent<DefendCircle>().team == Team.PinkEnemy), 120));
     }
 
     [Fact]
