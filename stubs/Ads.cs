@@ -7,8 +7,8 @@ namespace GoogleMobileAds.Api
 {
     public static class MobileAds
     {
-        // Closes the ad now on screen; null when no ad is shown.
-        private static Action closeShownAd;
+        // The ad now on screen; null when no ad is shown.
+        internal static Ad shown;
 
         public static void Initialize(string appId)
         {
@@ -21,20 +21,16 @@ namespace GoogleMobileAds.Api
         /// </summary>
         public static bool CloseShownAd()
         {
-            Action close = closeShownAd;
-            if (close == null)
+            Ad ad = shown;
+            if (ad == null)
             {
                 return false;
             }
             // Forgotten before the close events, so their handlers may show or load again.
-            closeShownAd = null;
-            close();
+            shown = null;
+            UnityEngine.Debug.Log("Ads: " + ad.adUnitId + " closed");
+            ad.Closed();
             return true;
-        }
-
-        internal static void SetShown(Action close)
-        {
-            closeShownAd = close;
         }
 
         /// <summary>
@@ -42,8 +38,8 @@ namespace GoogleMobileAds.Api
         /// </summary>
         internal static void Reset()
         {
-            closeShownAd = null;
-            RewardBasedVideoAd.ResetInstance();
+            shown = null;
+            RewardBasedVideoAd.instance = new RewardBasedVideoAd();
         }
     }
 
@@ -78,22 +74,19 @@ namespace GoogleMobileAds.Api
         public double Amount { get; set; }
     }
 
-    public class InterstitialAd
+    /// <summary>
+    /// An ad that is loaded, shown once, and closed by the player.
+    /// </summary>
+    public abstract class Ad
     {
-        private readonly string adUnitId;
-        private bool loaded;
+        internal string adUnitId;
+        internal bool loaded;
 
-        public event EventHandler<EventArgs> OnAdClosed;
-
-        public InterstitialAd(string adUnitId)
+        internal void Load(string adUnitId)
         {
             this.adUnitId = adUnitId;
-        }
-
-        public void LoadAd(AdRequest request)
-        {
             loaded = true;
-            UnityEngine.Debug.Log("Ads: interstitial " + adUnitId + " loaded");
+            UnityEngine.Debug.Log("Ads: " + adUnitId + " loaded");
         }
 
         public bool IsLoaded()
@@ -111,33 +104,54 @@ namespace GoogleMobileAds.Api
                 return;
             }
             loaded = false;
-            MobileAds.SetShown(Close);
-            UnityEngine.Debug.Log("Ads: interstitial " + adUnitId + " shown");
+            MobileAds.shown = this;
+            UnityEngine.Debug.Log("Ads: " + adUnitId + " shown");
+            Opened();
+        }
+
+        internal virtual void Opened()
+        {
+        }
+
+        internal abstract void Closed();
+
+        internal void Raise<T>(EventHandler<T> handler, T args)
+        {
+            if (handler != null)
+            {
+                handler(this, args);
+            }
+        }
+    }
+
+    public class InterstitialAd : Ad
+    {
+        public event EventHandler<EventArgs> OnAdClosed;
+
+        public InterstitialAd(string adUnitId)
+        {
+            this.adUnitId = adUnitId;
+        }
+
+        public void LoadAd(AdRequest request)
+        {
+            Load(adUnitId);
         }
 
         public void Destroy()
         {
             loaded = false;
-            UnityEngine.Debug.Log("Ads: interstitial " + adUnitId + " destroyed");
         }
 
-        private void Close()
+        internal override void Closed()
         {
-            UnityEngine.Debug.Log("Ads: interstitial " + adUnitId + " closed");
-            EventHandler<EventArgs> handler = OnAdClosed;
-            if (handler != null)
-            {
-                handler(this, EventArgs.Empty);
-            }
+            Raise(OnAdClosed, EventArgs.Empty);
         }
     }
 
-    public class RewardBasedVideoAd
+    public class RewardBasedVideoAd : Ad
     {
-        private static RewardBasedVideoAd instance = new RewardBasedVideoAd();
-
-        private string adUnitId;
-        private bool loaded;
+        internal static RewardBasedVideoAd instance = new RewardBasedVideoAd();
 
         public event EventHandler<EventArgs> OnAdLoaded;
         public event EventHandler<EventArgs> OnAdOpening;
@@ -150,7 +164,7 @@ namespace GoogleMobileAds.Api
         public event EventHandler<EventArgs> OnAdLeavingApplication;
 #pragma warning restore 0067
 
-        private RewardBasedVideoAd()
+        internal RewardBasedVideoAd()
         {
         }
 
@@ -159,59 +173,25 @@ namespace GoogleMobileAds.Api
             get { return instance; }
         }
 
-        internal static void ResetInstance()
-        {
-            instance = new RewardBasedVideoAd();
-        }
-
-        /// <summary>
-        /// Succeeds at once.
-        /// </summary>
         public void LoadAd(AdRequest request, string adUnitId)
         {
-            this.adUnitId = adUnitId;
-            loaded = true;
-            UnityEngine.Debug.Log("Ads: rewarded video " + adUnitId + " loaded");
+            Load(adUnitId);
             Raise(OnAdLoaded, EventArgs.Empty);
         }
 
-        public bool IsLoaded()
+        internal override void Opened()
         {
-            return loaded;
-        }
-
-        /// <summary>
-        /// Does nothing unless loaded.
-        /// </summary>
-        public void Show()
-        {
-            if (!loaded)
-            {
-                return;
-            }
-            loaded = false;
-            MobileAds.SetShown(Close);
-            UnityEngine.Debug.Log("Ads: rewarded video " + adUnitId + " shown");
             Raise(OnAdOpening, EventArgs.Empty);
             Raise(OnAdStarted, EventArgs.Empty);
         }
 
-        private void Close()
+        /// <summary>
+        /// A video watched to its end rewards the player, then closes.
+        /// </summary>
+        internal override void Closed()
         {
-            UnityEngine.Debug.Log("Ads: rewarded video " + adUnitId + " closed");
-            Reward reward = new Reward();
-            reward.Type = "coins";
-            reward.Amount = 100;
-            Raise(OnAdRewarded, reward);
+            Raise(OnAdRewarded, new Reward { Type = "coins", Amount = 100 });
             Raise(OnAdClosed, EventArgs.Empty);
-        }
-
-        private void Raise<T>(EventHandler<T> handler, T args)
-        {
-            if (handler != null)
-            {
-                handler(this, args);
-            }
         }
     }
 }
