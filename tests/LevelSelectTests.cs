@@ -1,6 +1,8 @@
 using System;
 using System.Linq;
+using CompleteProject;
 using UnityEngine;
+using UnityEngine.Purchasing;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
@@ -47,9 +49,9 @@ public class LevelSelectTests : GameTest
         Assert.True(GameHost.Find("LevelPopups/VialPopup").activeSelf);
         Run("click LevelPopups/VialPopup/Close");
 
-        Stats.vialCount = 1500;
+        Find<Purchaser>("LevelPopups").ProcessPurchase(new PurchaseEventArgs(new Product("flasks1500", ProductType.Consumable)));
         Run("click NewLevelControls/Lock/LockPopup/Unlock");
-        Assert.Equal(500, Stats.vialCount);
+        Assert.Equal(700, Stats.vialCount);
         Assert.False(GameHost.Find("NewLevelControls/Lock").activeSelf);
         Assert.Equal(1, ReadSave().GetProperty("SeasonIsOpen")[0].GetInt32());
     }
@@ -90,8 +92,7 @@ public class LevelSelectTests : GameTest
     {
         StartGame();
         Game.Paced = true;
-        Run("click Canvas/NewGame");
-        Stats.vialCount = 300;
+        Run("click Canvas/NewGame", "click LevelPopups/Gift", "click LevelPopups/GiftPopup/WatchVideo", "closead");
         Run("wait 0.5");
         int shown = int.Parse(Find<Text>("VialCounter/Text").text);
         Assert.InRange(shown, 201, 299);

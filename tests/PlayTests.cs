@@ -35,8 +35,8 @@ public class PlayTests : GameTest
         Assert.False(GameHost.Find("PreLevelPopup/Odds/Button/Image").activeSelf);
         Run("click PreLevelPopup/Odds/Button");
         Assert.Equal(I18n.GetText("notHaveMoneyText"), Find<Text>("PreLevelPopup/Description").text);
-        Stats.vialCount = 300;
-        Run("wait 0.05");
+        GoogleAdmob.AdmobInstance.WatchAd();
+        Run("closead");
         Assert.Equal(I18n.GetText("effectChooseText"), Find<Text>("PreLevelPopup/Description").text);
         Run("click PreLevelPopup/Odds/Button");
         Assert.Equal(I18n.GetText("oddsEffect"), Find<Text>("PreLevelPopup/Description").text);
