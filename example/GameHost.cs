@@ -30,6 +30,7 @@ public class GameHost
         Scenes.Register();
         SceneManager.LoadScene(0);
         Frame();
+        Frame();
     }
 
     public void Frame()
