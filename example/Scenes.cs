@@ -143,6 +143,7 @@ public static class Scenes
         Button("Buy5000", popups.ShopPopup, purchaser.Buyflasks5000, "5000");
         Button("Buy10000", popups.ShopPopup, purchaser.Buyflasks10000, "10000");
         Button("Buy20000", popups.ShopPopup, purchaser.Buyflasks20000, "20000");
+        Button("BuySale10000", popups.ShopPopup, purchaser.Buysaleflasks10000, "10000");
         Button("Restore", popups.ShopPopup, purchaser.RestorePurchases, "Restore");
         var money = Make("Money", popups.ShopPopup);
         money.AddComponent<UpdateDifferentValue>();
@@ -153,7 +154,7 @@ public static class Scenes
         var sale = saleRoot.AddComponent<SaleManager>();
         Button("Sale", saleRoot, sale.ShowSale, "Sale");
         sale.SalePopup = Popup("SalePopup", saleRoot);
-        Button("Buy", sale.SalePopup, purchaser.Buysaleflasks10000, "10000");
+        Translated("HurryUp", sale.SalePopup, "hurryUp");
         Button("Close", sale.SalePopup, sale.CloseSale, "Close");
 
         VialCounter();

@@ -14,8 +14,7 @@ public class ShopTests : GameTest
     {
         StartGame();
         Run("click Canvas/NewGame", "click LevelPopups/Shop");
-        foreach (string amount in new[] { "500", "1500", "5000", "10000", "20000" }) Run("click LevelPopups/ShopPopup/Buy" + amount);
-        Run("click LevelPopups/ShopPopup/Close", "click SaleManager/Sale", "click SaleManager/SalePopup/Buy");
+        foreach (string amount in new[] { "500", "1500", "5000", "10000", "20000", "Sale10000" }) Run("click LevelPopups/ShopPopup/Buy" + amount);
         Assert.Equal(6, Log.ToString().Split('\n').Count(line => line.Contains("PurchaseFailureReason: PaymentDeclined")));
         Assert.Equal(200, Stats.vialCount);
 
