@@ -122,13 +122,14 @@ public class GameHost
     public string Show(string path = null)
     {
         var screen = new StringBuilder();
+        GameObject start = Find(path);
         if (path == null)
         {
             foreach (GameObject root in EngineHost.Roots.ToList()) ShowTree(root, root.name, screen);
         }
-        else if (Find(path) != null)
+        else if (start != null)
         {
-            ShowTree(Find(path), path, screen);
+            ShowTree(start, path, screen);
         }
         return screen.ToString();
     }

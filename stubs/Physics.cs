@@ -126,13 +126,14 @@ namespace UnityEngine
                 body.Move(dt);
             }
             List<Collider2D> colliders = Colliders();
+            List<Rigidbody2D> bodies = colliders.Select(c => c.attachedRigidbody).ToList();
             var now = new HashSet<(Collider2D, Collider2D)>();
             for (int i = 0; i < colliders.Count; i++)
             {
                 for (int j = i + 1; j < colliders.Count; j++)
                 {
                     Collider2D a = colliders[i], b = colliders[j];
-                    Rigidbody2D bodyA = a.attachedRigidbody, bodyB = b.attachedRigidbody;
+                    Rigidbody2D bodyA = bodies[i], bodyB = bodies[j];
                     bool dynamic = (bodyA != null && !bodyA.isKinematic) || (bodyB != null && !bodyB.isKinematic);
                     if (!dynamic || (bodyA != null && bodyA == bodyB) || ignored.Contains((a, b))) continue;
                     float reach = a.WorldRadius + b.WorldRadius;
