@@ -112,6 +112,18 @@ public abstract class GameTest : IDisposable
         Assert.True(WaitFor(() => GameHost.Find("LosePopup").activeSelf, 60));
     }
 
+    /// <summary>The popup opens and stops time, then closes and lets time run again.</summary>
+    protected void PopupStopsTime(string open, string popup, string close, Action whileOpen = null)
+    {
+        Run(open);
+        Assert.True(GameHost.Find(popup).activeSelf);
+        Assert.Equal(0, Time.timeScale);
+        if (whileOpen != null) whileOpen();
+        Run(close);
+        Assert.False(GameHost.Find(popup).activeSelf);
+        Assert.Equal(1, Time.timeScale);
+    }
+
     protected string Show(string path)
     {
         return Game.Execute("show " + path);

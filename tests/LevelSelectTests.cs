@@ -60,31 +60,16 @@ public class LevelSelectTests : GameTest
     public void PopupsOpenAndCloseAndStopTime()
     {
         StartGame();
-        Run("click Canvas/NewGame", "click LevelPopups/Gift");
-        Assert.True(GameHost.Find("LevelPopups/GiftPopup").activeSelf);
-        Assert.Equal(0, Time.timeScale);
-        Run("click LevelPopups/GiftPopup/Close");
-        Assert.False(GameHost.Find("LevelPopups/GiftPopup").activeSelf);
-        Assert.Equal(1, Time.timeScale);
-
-        Run("click LevelPopups/Shop");
-        Assert.True(GameHost.Find("LevelPopups/ShopPopup").activeSelf);
-        Assert.Equal(0, Time.timeScale);
-        Assert.Equal("200", Find<Text>("LevelPopups/ShopPopup/Money/MoneyText").text);
-        Run("click LevelPopups/ShopPopup/Close");
-        Assert.Equal(1, Time.timeScale);
+        Run("click Canvas/NewGame");
+        PopupStopsTime("click LevelPopups/Gift", "LevelPopups/GiftPopup", "click LevelPopups/GiftPopup/Close");
+        PopupStopsTime("click LevelPopups/Shop", "LevelPopups/ShopPopup", "click LevelPopups/ShopPopup/Close",
+            () => Assert.Equal("200", Find<Text>("LevelPopups/ShopPopup/Money/MoneyText").text));
+        PopupStopsTime("click SaleManager/Sale", "SaleManager/SalePopup", "click SaleManager/SalePopup/Close");
 
         Run("click LevelPopups/Vials");
         Assert.True(GameHost.Find("LevelPopups/VialPopup").activeSelf);
         Run("click LevelPopups/VialPopup/Close");
         Assert.False(GameHost.Find("LevelPopups/VialPopup").activeSelf);
-
-        Run("click SaleManager/Sale");
-        Assert.True(GameHost.Find("SaleManager/SalePopup").activeSelf);
-        Assert.Equal(0, Time.timeScale);
-        Run("click SaleManager/SalePopup/Close");
-        Assert.False(GameHost.Find("SaleManager/SalePopup").activeSelf);
-        Assert.Equal(1, Time.timeScale);
     }
 
     [Fact]

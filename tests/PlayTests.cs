@@ -271,12 +271,7 @@ public class PlayTests : GameTest
         PlayLevel(1);
         foreach (string pause in new[] { "key Escape", "click PauseScreen/Pause", "background" })
         {
-            Run(pause);
-            Assert.True(GameHost.Find("PauseScreen/PausePopup").activeSelf);
-            Assert.Equal(0, Time.timeScale);
-            Run("click PauseScreen/PausePopup/Resume");
-            Assert.False(GameHost.Find("PauseScreen/PausePopup").activeSelf);
-            Assert.Equal(1, Time.timeScale);
+            PopupStopsTime(pause, "PauseScreen/PausePopup", "click PauseScreen/PausePopup/Resume");
         }
     }
 
