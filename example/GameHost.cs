@@ -146,7 +146,11 @@ public class GameHost
         if (renderer != null && renderer.enabled && renderer.sprite != null) parts.Append(" sprite " + renderer.sprite.name);
         Button button = go.GetComponent<Button>();
         if (button != null) parts.Append(button.interactable ? " button" : " button (off)");
-        foreach (AudioSource source in go.GetComponents<AudioSource>()) parts.Append(" volume " + source.volume.ToString("0.00", CultureInfo.InvariantCulture));
+        RawImage raw = go.GetComponent<RawImage>();
+        if (raw != null && raw.enabled && raw.texture != null) parts.Append(" texture " + raw.texture.width + "x" + raw.texture.height);
+        Animator animator = go.GetComponent<Animator>();
+        if (animator != null && animator.enabled) parts.Append(" animated");
+        foreach (AudioSource source in go.GetComponents<AudioSource>()) parts.Append(" volume " + source.volume.ToString("0.00", CultureInfo.InvariantCulture) + (source.isPlaying ? " played" : ""));
         Bact cell = go.GetComponent<Bact>();
         if (cell != null) parts.Append(" cell " + cell.team + " " + Mathf.RoundToInt(cell.virusCount) + " " + cell.bactType + " at " + (Vector2)cell.transform.position);
         if (parts.Length > 0) screen.Append(path + ":" + parts + "\n");
