@@ -73,7 +73,8 @@ public class GameManager : MonoBehaviour
     void Start() // Заполняем переменную после запуска программы
     {
         // создаем 150 уровней для шкалы прохождения уровней (инициализация объекта)
-        playerStats.levels = Enumerable.Range(0, 150).Select(i => new LevelStat()).ToList();
+        playerStats.levels.Resize(150);
+        playerStats.levels = playerStats.levels.Select(level => level ?? new LevelStat()).ToList();
 
 
         // инициализируем скинов
@@ -186,7 +187,8 @@ public class GameManager : MonoBehaviour
 
             // Older or shorter saves are padded back to 150 level slots, each a LevelStat of its own
             // (also for the empty slots of earlier saves), so level indexing stays in range.
-            newplayerStats.levels = newplayerStats.levels.Concat(Enumerable.Repeat<LevelStat>(null, 150)).Take(150).Select(level => level ?? new LevelStat()).ToList();
+            newplayerStats.levels.Resize(150);
+            newplayerStats.levels = newplayerStats.levels.Select(level => level ?? new LevelStat()).ToList();
 
             playerStats = newplayerStats;
         }
