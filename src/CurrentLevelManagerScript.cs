@@ -177,10 +177,10 @@ public class CurrentLevelManagerScript : MonoBehaviour {
                         };
                     }).ToList();
 
-                    // If no target qualifies the list is empty, so Choose must cope with that.
+                    // If no target qualifies the list is empty, Choose returns null and nothing is fired.
                     Bact targetBact = Utilities.Choose(targetBactWeighted);
 
-                    Fire(bact, targetBact);
+                    if (targetBact != null) Fire(bact, targetBact);
                 }
 
                 // Above level 3, each enemy cell raises a shield with a 0.15% chance per frame.

@@ -6,10 +6,7 @@ public class DefendCircle : MonoBehaviour {
     public Team team;
     private float lifetime = 0.5833333f;
     public Sprite bossSprite;
-    /// <summary>
-    /// Static, so a newer shield resets the timing used by every shield still alive.
-    /// </summary>
-    public static DateTime startTime;
+    public DateTime startTime;
     public AnimationCurve powerOverTime;
 
     void Start () {

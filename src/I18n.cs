@@ -98,7 +98,7 @@ public static class I18n{
 		{"awesomeText",new string[]{"¡Increíble!"}},
 		{"pause",new string[]{"Pausa"}},
 		{"mainMenu", new string[]{"Menú principal"}},
-		{"resume", new string[]{"Currículum"}},
+		{"resume", new string[]{"Reanudar"}},
 		{"lostText", new string[]{"Oh! Perdiste :("}},
 		{"dontGiveup", new string[]{"¡No te rindas!"}},
 		{"playAgain", new string[]{"¡Juega de nuevo!"}},
@@ -210,9 +210,9 @@ public static class I18n{
 	};
 
 	/// <summary>
-	/// Ukrainian table, selected by SystemLanguage.Ukrainian. The key set here is smaller than
-	/// English's. Any key not listed is logged and returned as its own key text rather than the
-	/// English wording.
+	/// Ukrainian table, selected by SystemLanguage.Ukrainian. It holds the same keys as English's.
+	/// Any key not listed is logged and returned as its own key text rather than the English
+	/// wording.
 	/// </summary>
 	private static IDictionary<string,string[]> ukraine=new Dictionary<string,string[]>()
 	{
@@ -238,6 +238,11 @@ public static class I18n{
 		{"playAgain", new string[]{"Грати знову!"}},
 		{"startLevel", new string[]{"Почати рівень"}},
 		{"notHaveMoneyText", new string[]{"У вас не достатньо пробірок!"}},
+		{"notEnoughFlasks", new string[]{"Не вистачає пробірок"}},
+		{"needMoreFlasks", new string[]{"Ой! Вам потрібно більше пробірок :("}},
+		{"buyInStoreText", new string[]{"Ви можете купити їх у магазині або заробити, проходячи рівні"}},
+		{"notNow", new string[]{"Не зараз"}},
+		{"goToStore", new string[]{"До магазину!"}},
 		{"effectChooseText", new string[]{"Виберіть ефект"}},
 		{"increaseVirusSpeed", new string[]{"Цей ефект збільшує швидкість вірусів на 60%"}},
 		{"increaseVirusWeight", new string[]{"Цей ефект збільшує вагу ваших вірусів на 40%"}},
@@ -253,6 +258,9 @@ public static class I18n{
 		{"lvl3Guide2", new string[]{"Таким чином ви можете поповнювати свої бактерії вірусами"}},
 		{"lvl4Guide0", new string[]{"Виберіть і утримуйте вашу бактерію для активації захисного круга"}},
 		{"lvl4Guide1", new string[]{"Утримуйте... цією дією ви відштовхуєте ворожі віруси"}},
+		{"lvl10Boss0", new string[]{"Хто ти??"}},
+		{"lvl10Boss1", new string[]{"Ніхто ще не виживав після чорної епідемії!!"}},
+		{"lvl10Boss2", new string[]{"Атакуй же, поки це можливо!!!"}},
 		{"lvl5Boss",new string[]{"Тут має бути Бос, але тут тільки його армія"}},
 		{"lvl5Boss1",new string[]{"Це перший складний рівень, ви можете грати в наступний без проходження цього"}},
 		{"lvl5Boss2", new string[]{"Щоб вибрати інший рівень, натисніть паузу, а потім головне меню."}},
@@ -306,8 +314,8 @@ public static class I18n{
 		{"increaseVirusWeight", new string[]{"Cet effet augmente le poids des virus de 40%"}},
 		{"oddsEffect", new string[]{"Cet effet vous donne une cote de 6 secondes"}},
 		{"lvl1Guide0", new string[]{"La couleur de vos bactéries est bleue. Cliquez sur votre bactérie pour laquelle vous voulez attaquer l'ennemi"}},
-		{"lvl1Guide1", new string[]{"You can choose some of the bacterium's for a more effective attack"}},
-		{"lvl1Guide2", new string[]{"Vous pouvez choisir certaines bactéries pour une attaque plus efficace"}},
+		{"lvl1Guide1", new string[]{"Vous pouvez choisir certaines bactéries pour une attaque plus efficace"}},
+		{"lvl1Guide2", new string[]{"Maintenant, visez la bactérie de l'ennemi en gardant votre doigt sur l'écran pour attaquer"}},
 		{"lvl2Guide0", new string[]{"Chaque équipe a sa propre couleur et veut capturer toutes les autres"}},
 		{"lvl2Guide1", new string[]{"N’oubliez pas de propager plus de bactéries pour capturer un ennemi plus rapidement"}},
 		{"lvl2Guide2", new string[]{"Chaque fois que vous tirez, vous dépensez la moitié des virus de vos bactéries"}},
@@ -948,7 +956,7 @@ public static class I18n{
 		{"startLevel", new string[]{"Başlangıç seviyesi"}},
 		{"notHaveMoneyText", new string[]{"Yeteri kadar şişeniz yok!"}},
 		{"notEnoughFlasks", new string[]{"Yeterli şişe yok"}},
-		{"needMoreFlasks", new string[]{"Ah! Daha fazla şişeye ihtiyacın yok :("}},
+		{"needMoreFlasks", new string[]{"Ah! Daha fazla şişeye ihtiyacın var :("}},
 		{"buyInStoreText", new string[]{"Onları mağazadan satın alabilir veya geçen seviyeleri kazanabilirsiniz."}},
 		{"notNow", new string[]{"Şimdi değil"}},
 		{"goToStore", new string[]{"Mağazaya git!"}},

@@ -189,7 +189,7 @@ public class NewLevelControls : MonoBehaviour
 
 	public void LevelToLoad(int level)
 	{
-		SceneManager.LoadScene(0);
+		SceneManager.LoadScene(level);
 	}
 
 	public void BackToLevels()

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using OneSignalPush.MiniJSON;
 using System;
+using System.Globalization;
 
 public class PushNotification : MonoBehaviour {
     public static PushNotification instance;
@@ -38,7 +39,7 @@ public class PushNotification : MonoBehaviour {
             playerId
         };
         DateTime date = (DateTime)DateTime.Now.ToUniversalTime().AddMinutes(minutes);
-        notification["send_after"] = date.ToString("U");
+        notification["send_after"] = date.ToString("U", CultureInfo.InvariantCulture);
 
         OneSignal.PostNotification(notification, (Dictionary<string, object> responseSuccess) =>
         {

@@ -86,7 +86,7 @@ public static class Utilities
         }
 
         var sum = list.Sum(c => c.weight);
-        System.Random random = new System.Random();
+        System.Random random = rng;
         var roll = (float)random.NextDouble() * sum;
         var weight = 0f;
         foreach (var candidate in list)

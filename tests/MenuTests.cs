@@ -106,6 +106,18 @@ public class MenuTests : GameTest
             Run("key Escape", "wait 0.1");
             Assert.Equal("Пауза", Find<Text>("PauseScreen/PausePopup/Title").text);
 
+            CultureInfo.CurrentUICulture = new CultureInfo("uk-UA");
+            foreach (string key in new[] { "notEnoughFlasks", "needMoreFlasks", "buyInStoreText", "notNow", "goToStore", "lvl10Boss0", "lvl10Boss1", "lvl10Boss2" })
+                Assert.NotEqual(key, I18n.GetText(key));
+
+            string[] guides = { "lvl1Guide0", "lvl1Guide1", "lvl1Guide2" };
+            CultureInfo.CurrentUICulture = new CultureInfo("en-US");
+            string[] english = guides.Select(I18n.GetText).ToArray();
+            CultureInfo.CurrentUICulture = new CultureInfo("fr-FR");
+            string[] french = guides.Select(I18n.GetText).ToArray();
+            Assert.Equal(3, french.Distinct().Count());
+            Assert.Empty(french.Intersect(english));
+
             CultureInfo.CurrentUICulture = new CultureInfo("zh-CN");
             Assert.Equal("Level", I18n.GetText("level"));
             Assert.Equal("noSuchKey", I18n.GetText("noSuchKey"));

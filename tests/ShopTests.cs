@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using CompleteProject;
 using GoogleMobileAds.Api;
@@ -77,12 +78,21 @@ public class ShopTests : GameTest
     public void PushIsPostedForThisDeviceToBeSentLater()
     {
         StartGame();
-        PushNotification.instance.createPushBoxWillBeOpenedInMinutes(10);
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("ru-RU");
+        try
+        {
+            PushNotification.instance.createPushBoxWillBeOpenedInMinutes(10);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
         Dictionary<string, object> notification = OneSignal.PostedNotifications.Last();
         var contents = (Dictionary<string, string>)notification["contents"];
         Assert.Equal(new[] { "en", "ru" }, contents.Keys);
         Assert.Equal(new[] { OneSignal.GetPermissionSubscriptionState().subscriptionStatus.userId }, (List<string>)notification["include_player_ids"]);
-        DateTime sendAfter = DateTime.Parse((string)notification["send_after"]);
+        DateTime sendAfter = DateTime.Parse((string)notification["send_after"], CultureInfo.InvariantCulture);
         Assert.InRange((sendAfter - DateTime.UtcNow).TotalMinutes, 9, 11);
         Assert.Contains("Notification posted successful", Log.ToString());
     }
