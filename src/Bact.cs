@@ -42,7 +42,7 @@ public class Bact : MonoBehaviour {
         bacteriaArrow = transform.Find("Arrow").GetComponent<SpriteRenderer>();
 
         aimSpriteRender = transform.Find("Aim").GetComponent<SpriteRenderer>();
-        selectedSprite = transform.Find("Selected").GetComponent<SpriteRenderer>(); ;
+        selectedSprite = transform.Find("Selected").GetComponent<SpriteRenderer>();
     }
 
     private void ChangeText()

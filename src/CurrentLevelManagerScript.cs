@@ -435,7 +435,7 @@ AnalyticsEvent.LevelFail("level" + GameManager.GM.currentLevel, customParams);
 
         foreach (var _bact in bacts)
         {
-            _bact.transform.Find("Arrow").GetComponent<SpriteRenderer>().color = Input.GetMouseButton(0) ? new Color(1, 1, 1, 1) : new Color(1, 1, 1, 0); ;
+            _bact.transform.Find("Arrow").GetComponent<SpriteRenderer>().color = Input.GetMouseButton(0) ? new Color(1, 1, 1, 1) : new Color(1, 1, 1, 0);
 
             // Arrows aim at the touched cell, or else at the finger; the sentinel's large
             // magnitude means no cell was hit.
@@ -445,8 +445,7 @@ AnalyticsEvent.LevelFail("level" + GameManager.GM.currentLevel, customParams);
             var arrowDiff = aimPoint - (Vector2)_bact.transform.position;
 
             _bact.transform.Find("Arrow").LookAt(Camera.main.ScreenToWorldPoint(Input.mousePosition));
-            // Radians to degrees.
-            var bulletAngle = Mathf.Atan2(arrowDiff.y, arrowDiff.x) * 57.295782f;
+            var bulletAngle = Mathf.Atan2(arrowDiff.y, arrowDiff.x) * Mathf.Rad2Deg;
 
             var component = _bact.transform.Find("Arrow").transform;
             component.rotation = Quaternion.AngleAxis(bulletAngle, Vector3.forward);

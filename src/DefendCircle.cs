@@ -33,7 +33,6 @@ public class DefendCircle : MonoBehaviour {
             // defendPower.
             var powerK = 30 * GameManager.GM.playerStats.defendPower * powerOverTime.Evaluate(timeFromCreation / lifetime);
             var virusForceDirection = (virus.transform.position - gameObject.transform.position).normalized;
-            var virusRigidbody = virus.GetComponent<Rigidbody2D>();
 
             // The push is stored on the germ with its time, rather than applied as a force here.
             virus.collisionWithDefenceCircle = DateTime.Now;

@@ -38,7 +38,7 @@ public class PushNotification : MonoBehaviour {
         {
             playerId
         };
-        DateTime date = (DateTime)DateTime.Now.ToUniversalTime().AddMinutes(minutes);
+        DateTime date = DateTime.Now.ToUniversalTime().AddMinutes(minutes);
         notification["send_after"] = date.ToString("U", CultureInfo.InvariantCulture);
 
         OneSignal.PostNotification(notification, (Dictionary<string, object> responseSuccess) =>

@@ -86,8 +86,7 @@ public static class Utilities
         }
 
         var sum = list.Sum(c => c.weight);
-        System.Random random = rng;
-        var roll = (float)random.NextDouble() * sum;
+        var roll = (float)rng.NextDouble() * sum;
         var weight = 0f;
         foreach (var candidate in list)
         {

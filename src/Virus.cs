@@ -135,7 +135,7 @@ public class Virus : MonoBehaviour
         var passedTime = (float)(DateTime.Now - startTime).TotalSeconds;
         // Pulses between about -0.5 and 2.7, so the push now and then turns briefly away from the
         // target.
-        float randomAcceleration = (float)(Mathf.Cos(passedTime * 6) + .7f) * 1.6f;
+        float randomAcceleration = (Mathf.Cos(passedTime * 6) + .7f) * 1.6f;
 
         var direction = (targetBact.transform.position - transform.position).normalized;
         rb.AddForce((Vector2)direction * acceleration * rb.mass * randomAcceleration);
