@@ -143,9 +143,9 @@ public class SkinManager : MonoBehaviour
         int index = 0;
         foreach (string spriteGroupName in calculatedSkins.propertyName)
         {
-            List<SkinStuff> ar = (List<SkinStuff>)calculatedSkins[spriteGroupName];
+            List<SkinStuff> groupSkins = (List<SkinStuff>)calculatedSkins[spriteGroupName];
             int innerIndex = 0;
-            foreach (SkinStuff i in ar )
+            foreach (SkinStuff skin in groupSkins )
             {
                 Transform myTransform;
                 if(grids[index].childCount > innerIndex)
@@ -160,7 +160,7 @@ public class SkinManager : MonoBehaviour
                 bool chosen = GameManager.GM.playerStats.selectedSkinGroupName == spriteGroupName && GameManager.GM.playerStats.selectedSkinIndex == innerIndex;
                 OpenedSkin currentOpen = GameManager.GM.playerStats.openedSkin.Find(x => x.index == innerIndex && x.groupName == spriteGroupName);
                 bool opened = currentOpen != null && currentOpen.openedAfter < System.DateTime.Now.Ticks;
-                myTransform.Find("Sprite").GetComponent<UnityEngine.UI.Image>().sprite = i.icon;
+                myTransform.Find("Sprite").GetComponent<UnityEngine.UI.Image>().sprite = skin.icon;
                 myTransform.Find("ButtonPrice").gameObject.SetActive(!opened);
                 myTransform.Find("Selected").gameObject.SetActive(chosen);
 

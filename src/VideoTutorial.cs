@@ -3,7 +3,7 @@ using UnityEngine.UI;
 
 public class VideoTutorial : MonoBehaviour
 {
-    private RenderTexture text;
+    private RenderTexture texture;
 void Start()
     {
         var videoPlayer = GetComponent<UnityEngine.Video.VideoPlayer>();
@@ -11,8 +11,8 @@ void Start()
 
 
         // The texture takes the clip's pixel size, so a clip must be assigned before Start runs.
-        text = new RenderTexture((int)videoPlayer.clip.width, (int)videoPlayer.clip.height, 0);
-        videoPlayer.targetTexture = text;
-        rawImage.texture = text;
+        texture = new RenderTexture((int)videoPlayer.clip.width, (int)videoPlayer.clip.height, 0);
+        videoPlayer.targetTexture = texture;
+        rawImage.texture = texture;
     }
 }

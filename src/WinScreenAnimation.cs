@@ -121,9 +121,9 @@ public class WinScreenAnimation : MonoBehaviour
         });
         var state2 = 1 - (passTime - star3Result) / (star1Result - star3Result);
         var currentTime = (float)(DateTime.Now - startTime).TotalSeconds;
-        float sum = 1.8f;
+        float animationTime = 1.8f;
         // The curve is read over 1.8 seconds and then scaled by the same 0 to 1 result.
-        float anim = circleFilledAnimation.Evaluate(currentTime / sum) * state2;
+        float anim = circleFilledAnimation.Evaluate(currentTime / animationTime) * state2;
         LoadingBar.GetComponent<Image>().fillAmount = anim;
     }
 }
