@@ -106,9 +106,9 @@ public class Bact : MonoBehaviour {
         // zero at the cap, and a count above the cap shrinks back.
         virusCount += Math.Max(virusCount, maxVirusCount * 0.05f) * 0.13f * (1 - virusCount / (maxVirusCount * multiplier)) * Time.deltaTime * multiplier;
 
-        var defendCircle = transform.Find("Shield");
-        if (defendCircle) {
-            defendCircle.Rotate(Vector3.forward * Time.deltaTime * 60);
+        var shield = transform.Find("Shield");
+        if (shield) {
+            shield.Rotate(Vector3.forward * Time.deltaTime * 60);
         }
     }
 

@@ -513,10 +513,10 @@ AnalyticsEvent.LevelFail("level" + GameManager.GM.currentLevel, customParams);
             Vector2 distance = target.transform.position - shooter.transform.position;
             float bullets_angle = Mathf.Atan2(distance.y, distance.x) * Mathf.Rad2Deg + 90;
             // Germs start spread on a ring of radius 0.3 around the shooter, plus jitter.
-            Vector2 vialOffset = (new Vector2(0.3f, 0).Rotate(360 * index / shootVirusCount));
+            Vector2 ringOffset = (new Vector2(0.3f, 0).Rotate(360 * index / shootVirusCount));
             Quaternion quaternion = Quaternion.Euler(new Vector3(0, 0, bullets_angle));
 
-            Transform bulletObject = Instantiate(virus, shooter.GetComponent<Rigidbody2D>().position + vialOffset + Utilities.RandomVector2(0.4f), quaternion);
+            Transform bulletObject = Instantiate(virus, shooter.GetComponent<Rigidbody2D>().position + ringOffset + Utilities.RandomVector2(0.4f), quaternion);
 
             Virus bullet = bulletObject.GetComponent<Virus>();
             bullet.AddTarget(target);

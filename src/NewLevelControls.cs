@@ -56,12 +56,12 @@ public class NewLevelControls : MonoBehaviour
 		prevButton.GetComponent<Button> ().interactable = SeasonsIndex != 0;
 		nextButton.GetComponent<Button> ().interactable = SeasonsIndex != Seasons.Length- 1;
 
-		Seasons.ForEach (delegate(GameObject seasons, int index) {
-			seasons.SetActive(SeasonsIndex == index);
+		Seasons.ForEach (delegate(GameObject season, int index) {
+			season.SetActive(SeasonsIndex == index);
 		});
 
-		bool isOpenNow = ((starsForOpenSeasons * SeasonsIndex > starsSum && SeasonsIndex != Seasons.Length- 1) && !GameManager.GM.playerStats.SeasonIsOpen.Contains (SeasonsIndex));
-		lockSeasons.gameObject.SetActive(isOpenNow);
+		bool isLockedNow = ((starsForOpenSeasons * SeasonsIndex > starsSum && SeasonsIndex != Seasons.Length- 1) && !GameManager.GM.playerStats.SeasonIsOpen.Contains (SeasonsIndex));
+		lockSeasons.gameObject.SetActive(isLockedNow);
 
 		seasonsText.GetComponent<Text> ().text = "Season " + (SeasonsIndex + 1);
 		starsText.GetComponent<Text> ().text = "" + starsSum;

@@ -40,7 +40,7 @@ public class VialAnimation : MonoBehaviour
         }
         // A fraction from 0 to 1 over one second. Example: from 100 to 200 at 0.5 seconds shows
         // 150.
-        float passTime = Mathf.Min(1, (float)(System.DateTime.Now - animationStartTime).TotalSeconds / animationLengthInSecond);
-        text.text = "" + Mathf.Round(animationFrom + (GameManager.GM.playerStats.vialCount - animationFrom) * passTime);
+        float animationProgress = Mathf.Min(1, (float)(System.DateTime.Now - animationStartTime).TotalSeconds / animationLengthInSecond);
+        text.text = "" + Mathf.Round(animationFrom + (GameManager.GM.playerStats.vialCount - animationFrom) * animationProgress);
     }
 }

@@ -145,11 +145,11 @@ public class Virus : MonoBehaviour
         // Moves drag 6% of the way to its target each step, so slowing takes effect smoothly
         // rather than all at once.
         rb.drag = rb.drag * .94f + (inSlowTime ? slowDrag : defaultDrag) * .06f;
-        float distanceFromCollisionDefenceZone = (float)(DateTime.Now - collisionWithDefenceCircle).TotalSeconds;
+        float timeFromCollisionWithDefenceCircle = (float)(DateTime.Now - collisionWithDefenceCircle).TotalSeconds;
         // The push from the defence circle fades linearly to zero over 0.7 seconds.
-        if (distanceFromCollisionDefenceZone < .7f)
+        if (timeFromCollisionWithDefenceCircle < .7f)
         {
-           rb.AddForce(defenceCircleForce * (.7f - distanceFromCollisionDefenceZone));
+           rb.AddForce(defenceCircleForce * (.7f - timeFromCollisionWithDefenceCircle));
         }
     }
 
